@@ -101,6 +101,9 @@ public class JobTests
         Assert.Equal("Camera", EnvMan.instance.GetCurrentEnvironment().m_name);
         Assert.Equal(6f, world.camera.m_maxDistance);
         Assert.Equal(0.3f, world.camera.m_minWaterDistance);
+        world.camera.m_maxDistance = 4f;
+        world.Frame();
+        Assert.Equal(6f, world.camera.m_maxDistance);
     }
 
     [Fact]
@@ -112,7 +115,8 @@ public class JobTests
         Assert.Equal(180f, world.surface.transform.rotation.eulerAngles.y);
         Assert.Equal(ShadowCastingMode.TwoSided, world.surface.shadowCastingMode);
 
-        world.Run(3f, KeyCode.Space);
+        world.surface.transform.position = new Vector3(0f, 20f, 0f);
+        world.Frame();
         Assert.Equal(0f, world.surface.transform.rotation.eulerAngles.y);
         Assert.Equal(ShadowCastingMode.On, world.surface.shadowCastingMode);
     }
