@@ -38,4 +38,4 @@ World.Tap(hotkey, KeyCode.K);
 Input.Release(KeyCode.LeftShift);
 
 world.Dispose();
-Console.WriteLine("Config file: " + Path.GetFullPath(Path.Combine("BepInEx", "config", MyPluginInfo.PLUGIN_GUID + ".cfg")));
+Console.WriteLine("Config file: " + Path.GetFullPath(World.ConfigPath));

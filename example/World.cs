@@ -3,12 +3,17 @@
 // plug-in through it.
 using SimpleVikingsDoSwim;
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.Rendering;
 
 public class World : IDisposable
 {
     public const float dt = 0.02f;
+    /// <summary>
+    /// Where the loader keeps the plug-in's config file, under the working folder.
+    /// </summary>
+    public static readonly string ConfigPath = Path.Combine("BepInEx", "config", MyPluginInfo.PLUGIN_GUID + ".cfg");
     public readonly Plugin plugin;
     public readonly GameCamera camera;
     public readonly MeshRenderer surface;

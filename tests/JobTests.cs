@@ -14,12 +14,11 @@ using Xunit;
 /// </summary>
 public class JobTests
 {
-    internal static readonly string ConfigPath = Path.Combine("BepInEx", "config", MyPluginInfo.PLUGIN_GUID + ".cfg");
     internal static readonly Vector3 LookDown = new Vector3(0f, -0.8f, 0.6f);
 
     public JobTests()
     {
-        if (File.Exists(ConfigPath)) File.Delete(ConfigPath);
+        if (File.Exists(World.ConfigPath)) File.Delete(World.ConfigPath);
     }
 
     [Fact]
@@ -31,7 +30,7 @@ public class JobTests
             Assert.Equal(2.5f, Plugin._swimStaminaDrain.Value);
             Assert.Equal(1.5f, world.player.m_swimDepth);
         }
-        string text = File.ReadAllText(ConfigPath);
+        string text = File.ReadAllText(World.ConfigPath);
         Assert.StartsWith("[General]", text);
         Assert.Contains("Value of Sprint Swim Speed Multiplier = 1.7", text);
         Assert.Contains("Value of Sprint Swim Stamina Drain Multiplier = 2.5", text);

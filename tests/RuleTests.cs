@@ -10,7 +10,7 @@ public class RuleTests
 {
     public RuleTests()
     {
-        if (File.Exists(JobTests.ConfigPath)) File.Delete(JobTests.ConfigPath);
+        if (File.Exists(World.ConfigPath)) File.Delete(World.ConfigPath);
     }
 
     [Fact]
@@ -107,8 +107,8 @@ public class RuleTests
     [Fact]
     public void AValueInTheConfigFileIsTakenAtTheNextLoadWithinItsRange()
     {
-        Directory.CreateDirectory(Path.GetDirectoryName(JobTests.ConfigPath));
-        File.WriteAllText(JobTests.ConfigPath, "[General]\nValue of Sprint Swim Speed Multiplier = 2.2\nValue of Sprint Swim Stamina Drain Multiplier = 9\n");
+        Directory.CreateDirectory(Path.GetDirectoryName(World.ConfigPath));
+        File.WriteAllText(World.ConfigPath, "[General]\nValue of Sprint Swim Speed Multiplier = 2.2\nValue of Sprint Swim Stamina Drain Multiplier = 9\n");
         using var world = new World();
         Assert.Equal(2.2f, Plugin._swimSprintSpeed.Value);
         Assert.Equal(3f, Plugin._swimStaminaDrain.Value);
