@@ -307,55 +307,55 @@ namespace SimpleVikingsDoSwim
 
                 __instance.m_body.AddForce(velocityChange, ForceMode.VelocityChange);
 
-                float num = __instance.GetLiquidLevel() - __instance.m_swimDepth;
+                float targetY = __instance.GetLiquidLevel() - __instance.m_swimDepth;
 
                 if (__instance.IsPlayer())
                 {
                     // Beyond 2.5 below the minimum depth, the target is taken from the saved
                     // surface, not the local liquid level, so waves don't move a deep diver.
-                    if (_isDiving && __instance.m_swimDepth > _minSwimDepth + 2.5) num = _waterSurface - __instance.m_swimDepth;
+                    if (_isDiving && __instance.m_swimDepth > _minSwimDepth + 2.5) targetY = _waterSurface - __instance.m_swimDepth;
                     else _waterSurface = __instance.GetLiquidLevel();
                 }
 
-                if (__instance.transform.position.y < num)
+                if (__instance.transform.position.y < targetY)
                 {
                     // Below the target, the player rises faster the deeper they are, up to 10 at 2
                     // units below. Being 1 unit under gives t 0.5 and an upward speed of 5.
-                    float t = Mathf.Clamp01((num - __instance.transform.position.y) / 2f);
-                    float b = Mathf.Lerp(0f, 10f, t);
+                    float t = Mathf.Clamp01((targetY - __instance.transform.position.y) / 2f);
+                    float riseSpeed = Mathf.Lerp(0f, 10f, t);
                     Vector3 linearVelocity = __instance.m_body.linearVelocity;
-                    linearVelocity.y = Mathf.MoveTowards(linearVelocity.y, b, 50f * dt);
+                    linearVelocity.y = Mathf.MoveTowards(linearVelocity.y, riseSpeed, 50f * dt);
                     __instance.m_body.linearVelocity = linearVelocity;
                 }
                 else
                 {
                     // Above the target, the player sinks up to 10 at 1 unit above, with a gentler
                     // rate of 30 per second.
-                    float num3 = Mathf.Clamp01((0f - (num - __instance.transform.position.y)) / 1f);
-                    float num4 = Mathf.Lerp(0f, 10f, num3);
-                    Vector3 linearVelocity2 = __instance.m_body.linearVelocity;
-                    linearVelocity2.y = Mathf.MoveTowards(linearVelocity2.y, 0f - num4, 30f * dt);
-                    __instance.m_body.linearVelocity = linearVelocity2;
+                    float t = Mathf.Clamp01((0f - (targetY - __instance.transform.position.y)) / 1f);
+                    float sinkSpeed = Mathf.Lerp(0f, 10f, t);
+                    Vector3 linearVelocity = __instance.m_body.linearVelocity;
+                    linearVelocity.y = Mathf.MoveTowards(linearVelocity.y, 0f - sinkSpeed, 30f * dt);
+                    __instance.m_body.linearVelocity = linearVelocity;
                 }
 
-                float num5 = 0f;
+                float targetTurnVel = 0f;
 
                 if (__instance.m_moveDir.magnitude > 0.1f || __instance.AlwaysRotateCamera())
                 {
                     float turnSpeed = __instance.m_swimTurnSpeed;
                     __instance.m_seman.ApplyStatusEffectSpeedMods(ref turnSpeed, __instance.m_currentVel);
-                    num5 = __instance.UpdateRotation(turnSpeed, dt);
+                    targetTurnVel = __instance.UpdateRotation(turnSpeed, dt);
                 }
 
                 __instance.m_body.angularVelocity = Vector3.zero;
                 __instance.UpdateEyeRotation();
                 __instance.m_body.useGravity = true;
 
-                float num6 = ((__instance.IsPlayer() || __instance.HaveRider()) ? Vector3.Dot(__instance.m_currentVel, __instance.transform.forward) : Vector3.Dot(__instance.m_body.linearVelocity, __instance.transform.forward));
-                float num7 = Vector3.Dot(__instance.m_currentVel, __instance.transform.right);
-                __instance.m_currentTurnVel = Mathf.SmoothDamp(__instance.m_currentTurnVel, num5, ref __instance.m_currentTurnVelChange, 0.5f, 99f);
-                __instance.m_zanim.SetFloat(_forwardSpeed, num6);
-                __instance.m_zanim.SetFloat(_sidewaySpeed, num7);
+                float forwardSpeed = ((__instance.IsPlayer() || __instance.HaveRider()) ? Vector3.Dot(__instance.m_currentVel, __instance.transform.forward) : Vector3.Dot(__instance.m_body.linearVelocity, __instance.transform.forward));
+                float sidewaySpeed = Vector3.Dot(__instance.m_currentVel, __instance.transform.right);
+                __instance.m_currentTurnVel = Mathf.SmoothDamp(__instance.m_currentTurnVel, targetTurnVel, ref __instance.m_currentTurnVelChange, 0.5f, 99f);
+                __instance.m_zanim.SetFloat(_forwardSpeed, forwardSpeed);
+                __instance.m_zanim.SetFloat(_sidewaySpeed, sidewaySpeed);
                 __instance.m_zanim.SetFloat(_turnSpeed, __instance.m_currentTurnVel);
                 __instance.m_zanim.SetBool(_inWater, !isOnGround);
                 __instance.m_zanim.SetBool(_onGround, false);
@@ -379,20 +379,20 @@ namespace SimpleVikingsDoSwim
             {
                 bool isLocalPlayer = __instance == Player.m_localPlayer;
                 float skillFactor = __instance.m_skills.GetSkillFactor(Skills.SkillType.Swim);
-                float num = Mathf.Lerp(__instance.m_swimStaminaDrainMinSkill, __instance.m_swimStaminaDrainMaxSkill, skillFactor);
+                float staminaUse = Mathf.Lerp(__instance.m_swimStaminaDrainMinSkill, __instance.m_swimStaminaDrainMaxSkill, skillFactor);
 
                 if (isLocalPlayer && ZInput.GetKey(KeyCode.LeftShift))
-                    num *= Plugin._swimStaminaDrain.Value;
+                    staminaUse *= Plugin._swimStaminaDrain.Value;
 
-                num += num * __instance.GetEquipmentSwimStaminaModifier();
-                __instance.m_seman.ModifySwimStaminaUsage(num, ref num);
+                staminaUse += staminaUse * __instance.GetEquipmentSwimStaminaModifier();
+                __instance.m_seman.ModifySwimStaminaUsage(staminaUse, ref staminaUse);
 
                 // Treading water at depth still costs stamina, a tenth of the normal rate unless
                 // encumbered, and raises swim skill at one fifth the usual amount.
                 if (targetVel.magnitude <= 0.1f && _isDiving && __instance.m_swimDepth > _minSwimDepth + 0.1f)
                 {
-                    if (__instance.IsEncumbered()) { __instance.UseStamina(dt * num * Game.m_moveStaminaRate); }
-                    else { __instance.UseStamina(dt * num * Game.m_moveStaminaRate * 0.1f); }
+                    if (__instance.IsEncumbered()) { __instance.UseStamina(dt * staminaUse * Game.m_moveStaminaRate); }
+                    else { __instance.UseStamina(dt * staminaUse * Game.m_moveStaminaRate * 0.1f); }
                     __instance.m_swimSkillImproveTimer += dt;
                     if (__instance.m_swimSkillImproveTimer > 1f)
                     {
@@ -403,7 +403,7 @@ namespace SimpleVikingsDoSwim
 
                 if (targetVel.magnitude > 0.1f)
                 {
-                    __instance.UseStamina(dt * num * Game.m_moveStaminaRate);
+                    __instance.UseStamina(dt * staminaUse * Game.m_moveStaminaRate);
                     __instance.m_swimSkillImproveTimer += dt;
                     if (__instance.m_swimSkillImproveTimer > 1f)
                     {
@@ -420,17 +420,17 @@ namespace SimpleVikingsDoSwim
                         __instance.m_drownDamageTimer = 0f;
                         // Drowning takes a twenty-fifth of max health, rounded up, once per
                         // second. For 110 health that is 5.
-                        float num2 = Mathf.Ceil(__instance.GetMaxHealth() / 25f);
+                        float damage = Mathf.Ceil(__instance.GetMaxHealth() / 25f);
                         HitData hitData = new HitData();
-                        hitData.m_damage.m_damage = num2;
+                        hitData.m_damage.m_damage = damage;
                         hitData.m_point = __instance.GetCenterPoint();
                         hitData.m_dir = Vector3.down;
                         hitData.m_pushForce = 10f;
                         hitData.m_hitType = HitData.HitType.Drowning;
                         __instance.Damage(hitData);
-                        Vector3 zero = __instance.transform.position;
-                        zero.y = __instance.GetLiquidLevel();
-                        __instance.m_drownEffects.Create(zero, __instance.transform.rotation);
+                        Vector3 effectPoint = __instance.transform.position;
+                        effectPoint.y = __instance.GetLiquidLevel();
+                        __instance.m_drownEffects.Create(effectPoint, __instance.transform.rotation);
                     }
                 }
 
