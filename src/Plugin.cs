@@ -179,10 +179,9 @@ namespace SimpleVikingsDoSwim
                     float dynamicAdjust = ___m_lookDir.y * ___m_lookDir.y * 2f * dt;
                     if (dynamicAdjust > 0.5f) { dynamicAdjust = 0.5f; }
 
-                    float lookY = ___m_lookDir.y;
                     // A dead zone between -0.25 and 0.15 lets the player look around without
                     // changing depth.
-                    if (lookY > -0.25f && lookY < 0.15f) { dynamicAdjust = 0f; }
+                    if (___m_lookDir.y > -0.25f && ___m_lookDir.y < 0.15f) { dynamicAdjust = 0f; }
 
                     if (___m_lookDir.y > 0.15)
                     {
@@ -207,7 +206,7 @@ namespace SimpleVikingsDoSwim
 
                 if (ZInput.GetKey(KeyCode.Space) && _isDiving)
                 {
-                    Vector3 moveDir = new Vector3(___m_lookDir.x, ___m_lookDir.y, ___m_lookDir.z);
+                    Vector3 moveDir = ___m_lookDir;
                     // Pointing the move direction straight up while keeping the horizontal look,
                     // along with cutting depth 2 units per second, makes the player rise.
                     moveDir.y = 1f;
@@ -331,10 +330,10 @@ namespace SimpleVikingsDoSwim
                 {
                     // Above the target, the player sinks up to 10 at 1 unit above, with a gentler
                     // rate of 30 per second.
-                    float t = Mathf.Clamp01((0f - (targetY - __instance.transform.position.y)) / 1f);
+                    float t = Mathf.Clamp01(__instance.transform.position.y - targetY);
                     float sinkSpeed = Mathf.Lerp(0f, 10f, t);
                     Vector3 linearVelocity = __instance.m_body.linearVelocity;
-                    linearVelocity.y = Mathf.MoveTowards(linearVelocity.y, 0f - sinkSpeed, 30f * dt);
+                    linearVelocity.y = Mathf.MoveTowards(linearVelocity.y, -sinkSpeed, 30f * dt);
                     __instance.m_body.linearVelocity = linearVelocity;
                 }
 
@@ -351,7 +350,7 @@ namespace SimpleVikingsDoSwim
                 __instance.UpdateEyeRotation();
                 __instance.m_body.useGravity = true;
 
-                float forwardSpeed = ((__instance.IsPlayer() || __instance.HaveRider()) ? Vector3.Dot(__instance.m_currentVel, __instance.transform.forward) : Vector3.Dot(__instance.m_body.linearVelocity, __instance.transform.forward));
+                float forwardSpeed = (__instance.IsPlayer() || __instance.HaveRider()) ? Vector3.Dot(__instance.m_currentVel, __instance.transform.forward) : Vector3.Dot(__instance.m_body.linearVelocity, __instance.transform.forward);
                 float sidewaySpeed = Vector3.Dot(__instance.m_currentVel, __instance.transform.right);
                 __instance.m_currentTurnVel = Mathf.SmoothDamp(__instance.m_currentTurnVel, targetTurnVel, ref __instance.m_currentTurnVelChange, 0.5f, 99f);
                 __instance.m_zanim.SetFloat(_forwardSpeed, forwardSpeed);
@@ -495,8 +494,7 @@ namespace SimpleVikingsDoSwim
 
                 if (camera_positionY < camera_waterSurface && _isDiving)
                 {
-                    Quaternion rot = __instance.m_waterSurface.GetComponent<MeshRenderer>().transform.rotation;
-                    Vector3 rotation = rot.eulerAngles;
+                    Vector3 rotation = __instance.m_waterSurface.GetComponent<MeshRenderer>().transform.rotation.eulerAngles;
                     // The surface is flipped 180 degrees to be seen from below. The yaw check
                     // guards the flip so it happens only once, in each direction.
                     if (!rotation.y.Equals(180f))
@@ -507,8 +505,7 @@ namespace SimpleVikingsDoSwim
                 }
                 else
                 {
-                    Quaternion rot = __instance.m_waterSurface.GetComponent<MeshRenderer>().transform.rotation;
-                    Vector3 rotation = rot.eulerAngles;
+                    Vector3 rotation = __instance.m_waterSurface.GetComponent<MeshRenderer>().transform.rotation.eulerAngles;
                     if (rotation.y.Equals(180f))
                     {
                         __instance.m_waterSurface.transform.Rotate(-180f, 0f, 0f);

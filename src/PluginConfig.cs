@@ -1,6 +1,5 @@
 using BepInEx.Configuration;
 using System;
-using System.Linq;
 using UnityEngine;
 
 namespace SimpleVikingsDoSwim
@@ -67,8 +66,7 @@ namespace SimpleVikingsDoSwim
         /// </summary>
         private bool IskeyUp()
         {
-            var modifierList = shortcutCE.Value.Modifiers.ToList();
-            foreach (var modifierKey in modifierList) { if (!Input.GetKey(modifierKey)) return false; }
+            foreach (var modifierKey in shortcutCE.Value.Modifiers) { if (!Input.GetKey(modifierKey)) return false; }
             if (Input.GetKeyUp(shortcutCE.Value.MainKey)) return true; else return false;
         }
     }
